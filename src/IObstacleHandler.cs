@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class IObstacleHandler : MonoBehaviour
+{
+    public abstract void OnCollideObstacle(Obstacle obstacle);
+}

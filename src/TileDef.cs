@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TileDef : MonoBehaviour
+{
+    public TileBase tileBase;
+    public string description;
+}
