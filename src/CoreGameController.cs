@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Common.UI;
 using UnityEngine;
 using UnityEngine.Events;
 

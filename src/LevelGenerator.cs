@@ -1,5 +1,4 @@
 using Common;
-using LostPolygon;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -259,7 +259,7 @@ public class MetaGameController : MonoBehaviour
 
     public void Go()
     {
-        coreGame.Go();
+        coreGame.Go(false);
 
         if (tutoController.WarmedUp)
         {
@@ -550,7 +550,7 @@ public class MetaGameController : MonoBehaviour
         }
         if (GUILayout.Button("TUTO (T)", GUILayout.Width(80), GUILayout.Height(50)))
         {
-            Restart(forceTuto: true);
+            StartDefaultTuto();
         }
         if (GUILayout.Button("CREDITS (C)", GUILayout.Width(80), GUILayout.Height(50)))
         {

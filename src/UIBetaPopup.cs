@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class UIBetaPopup : UIMenuBase {
+
+	public void Accept() {
+		metaGameController.AcceptBetaGift();
+		OnInteraction("accept");
+		Hide();
+	}
+}

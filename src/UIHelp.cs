@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIHelp : UIMenuBase {
+
+	public void Close() {
+		OnInteraction("close");
+		Hide();
+	}
+}

@@ -1,0 +1,107 @@
+// Stand-in for Unity's Transform and RectTransform (not the engine): a parent/child tree with local TRS and world matrices.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal List<Transform> children = new List<Transform>();
+        Vector3 m_LocalPosition, m_LocalScale = Vector3.one;
+        Quaternion m_LocalRotation = Quaternion.identity;
+
+        protected Transform() { }
+
+        internal virtual void CopyLocals(Transform o)
+        {
+            m_LocalPosition = o.m_LocalPosition;
+            m_LocalRotation = o.m_LocalRotation;
+            m_LocalScale = o.m_LocalScale;
+        }
+
+        // Takes the place of the object's old transform (a RectTransform added to a plain object).
+        internal void Replace(Transform old)
+        {
+            CopyLocals(old);
+            m_Parent = old.m_Parent;
+            if ((object)m_Parent != null) m_Parent.children[m_Parent.children.IndexOf(old)] = this;
+            children = old.children;
+            foreach (Transform c in children) c.m_Parent = this;
+        }
+
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.Normalized(); } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+                return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
+            }
+        }
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        public Vector3 position
+        {
+            get { Matrix4x4 m = localToWorldMatrix; return new Vector3(m.m03, m.m13, m.m23); }
+            set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint3x4(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { localRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale
+        {
+            get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public void Rotate(Vector3 eulers) { localRotation = m_LocalRotation * Quaternion.Euler(eulers); }
+        public void Rotate(Vector3 axis, float angle) { localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
+        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
+        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if ((object)p == m_Parent) return;
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            if ((object)m_Parent != null) m_Parent.children.Remove(this);
+            m_Parent = p;
+            if ((object)p != null) p.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = (object)p == null ? Vector3.one : p.lossyScale;
+                m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            Engine.Sync(gameObject);
+        }
+        static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+
+        internal override void CopyLocals(Transform o)
+        {
+            base.CopyLocals(o);
+            RectTransform r = o as RectTransform;
+            if ((object)r != null) { sizeDelta = r.sizeDelta; pivot = r.pivot; }
+        }
+    }
+}

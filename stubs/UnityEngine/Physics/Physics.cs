@@ -1,0 +1,139 @@
+// Stand-in for Unity's physics (not the engine): Rigidbody integration without gravity, colliders, contacts from the host, Raycast finds nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity, centerOfMass;
+        public float drag, angularDrag = 0.05f, mass = 1f;
+        public RigidbodyConstraints constraints;
+        public bool isKinematic;
+        Vector3 force, torque;
+
+        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+        {
+            Apply(f, mode, ref force, ref velocity);
+        }
+        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * f, mode); }
+        public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force)
+        {
+            Apply(t, mode, ref torque, ref angularVelocity);
+        }
+        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * t, mode); }
+
+        // Force/Acceleration accumulate as an acceleration for the step; Impulse/VelocityChange change the velocity at once.
+        void Apply(Vector3 v, ForceMode mode, ref Vector3 acc, ref Vector3 vel)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: acc += v / mass; break;
+                case ForceMode.Acceleration: acc += v; break;
+                case ForceMode.Impulse: vel += v / mass; break;
+                default: vel += v; break;
+            }
+        }
+
+        internal void Integrate(float dt)
+        {
+            if (isKinematic) { force = torque = Vector3.zero; return; }
+            velocity = Freeze((velocity + force * dt) * (1f / (1f + drag * dt)), 2);
+            angularVelocity = Freeze((angularVelocity + torque * dt) * (1f / (1f + angularDrag * dt)), 16);
+            force = torque = Vector3.zero;
+            transform.position += velocity * dt;
+            float w = angularVelocity.magnitude;
+            if (w > 0) transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
+        }
+
+        Vector3 Freeze(Vector3 v, int xFlag)
+        {
+            int c = (int)constraints;
+            if ((c & xFlag) != 0) v.x = 0;
+            if ((c & xFlag * 2) != 0) v.y = 0;
+            if ((c & xFlag * 4) != 0) v.z = 0;
+            return v;
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool isTrigger;
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center, size = Vector3.one;
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+    }
+
+    public class MeshCollider : Collider { }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+    }
+
+    public class Collision
+    {
+        internal Collision(Collider collider, GameObject other, Rigidbody body, Vector3 point, Vector3 relativeVelocity)
+        {
+            this.collider = collider;
+            gameObject = other;
+            rigidbody = body;
+            contacts = new[] { new ContactPoint { point = point } };
+            this.relativeVelocity = relativeVelocity;
+        }
+        public Collider collider { get; private set; }
+        public GameObject gameObject { get; private set; }
+        public Transform transform { get { return gameObject.transform; } }
+        public Rigidbody rigidbody { get; private set; }
+        public ContactPoint[] contacts { get; private set; }
+        public Vector3 relativeVelocity { get; private set; }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+    }
+
+    public struct LayerMask
+    {
+        static Dictionary<string, int> layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
+        };
+
+        public static int NameToLayer(string layerName)
+        {
+            if (!layers.TryGetValue(layerName, out int layer)) layers[layerName] = layer = 8 + layers.Count - 5;
+            return layer;
+        }
+    }
+}
