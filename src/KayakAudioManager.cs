@@ -14,8 +14,9 @@ public class KayakAudioManager : Common.AudioManager
     [SerializeField]
     MetaGameController metaGameController;
 
-    void Start()
+    protected override void Awake()
     {
+        base.Awake();
         SetSFXEnabled(metaGameController.PlayerData.sfxEnabled);
         SetMusicEnabled(metaGameController.PlayerData.musicEnabled);
     }

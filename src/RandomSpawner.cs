@@ -104,7 +104,7 @@ public class RandomSpawner : IRandomSpawner
 
     public void RecursiveSpawn(System.Random random, RandomSpawnable newSpawned, Transform spawnParent)
     {
-        var spawners = newSpawned.GetComponentsInChildren<IRandomSpawner>();
+        var spawners = newSpawned.GetComponentsInChildren<IRandomSpawner>(true);
         foreach (var spawner in spawners)
         {
             spawner.SpawnRandom(random, spawnParent);

@@ -104,6 +104,8 @@ public class Scorer : MonoBehaviour
                     maxRewards.content.Add(Give(tu));
                 }
                 onMaxMulScore.Invoke(this, maxRewards);
+                // the bonus counts like any reward (real-time conversions)
+                onScore.Invoke(maxRewards);
                 break;
             }
         }

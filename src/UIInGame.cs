@@ -237,7 +237,7 @@ public class UIInGame : UIMenuBase {
 		}
 
 		var clone = PoolsManager.InstantiatePrefab<Transform>(airRotationPrefab, poppingContainer, default(Vector3), default(Quaternion), false);
-		Image image = clone.GetComponentInChildren<Image>();
+		Image image = clone.GetComponentInChildren<Image>(true);
 		image.sprite = airImage.sprite;
 		// Activated only after the sprite is assigned.
 		clone.gameObject.SetActive(true);

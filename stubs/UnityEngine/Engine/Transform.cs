@@ -55,10 +55,17 @@ namespace UnityEngine
             get { Matrix4x4 m = localToWorldMatrix; return new Vector3(m.m03, m.m13, m.m23); }
             set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint3x4(value); }
         }
+        // Under a mirrored (negative) scale a child turns the other way, so rotation, position and lossyScale
+        // rebuild the world matrix.
         public Quaternion rotation
         {
-            get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { localRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * Mirror(m_Parent.lossyScale, m_LocalRotation); }
+            set { localRotation = (object)m_Parent == null ? value : Mirror(m_Parent.lossyScale, Quaternion.Inverse(m_Parent.rotation) * value); }
+        }
+        static Quaternion Mirror(Vector3 s, Quaternion q)
+        {
+            float x = Mathf.Sign(s.x), y = Mathf.Sign(s.y), z = Mathf.Sign(s.z);
+            return new Quaternion(q.x * y * z, q.y * x * z, q.z * x * y, q.w);
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale
