@@ -138,7 +138,7 @@ public class KayakScene
         var audio = Add<KayakAudioManager>(root, "Audio", typeof(AudioSource));
         Set(audio, "musicSource", audio.GetComponent<AudioSource>(), "menuMusic", Clip("menu_music"),
             "inGameMusic", Clip("ingame_music"), "gameOverMusic", Clip("gameover_music"), "metaGameController", Meta);
-        var achievements = Set(Add<AchievementsController>(root, "Achievements"), "metaGameController", Meta, "socialController", social);
+        var achievements = Set(Add<AchievementsController>(root, "Achievements"), "metaGameController", Meta);
         achievements.achievements.Add(new AchievementDef { id = "first_game", stat = PlayerStoredTUType.STAT_CUMUL_GAMES, target = 1 });
         achievements.achievements.Add(new AchievementDef { id = "score_500", stat = PlayerStoredTUType.STAT_CUMUL_SCORE, target = 500 });
 
@@ -242,6 +242,7 @@ public class KayakScene
         CreditsLevel = LevelOf("CreditsLevel", LeaderboardAppId.CREDITS, revive, new[] { Zone(0, 0, 1) }, easy);
 
         Tuto = Asset<TutoDef>("DefaultTuto");
+        Tuto.level = Level;
         Tuto.canRevive = true;
         Tuto.steps = new List<TutoStep>
         {

@@ -21,9 +21,6 @@ public class AchievementsController : MonoBehaviour
     [SerializeField]
     MetaGameController metaGameController;
 
-    [SerializeField]
-    SocialController socialController;
-
     public List<AchievementDef> achievements = new List<AchievementDef>();
 
     public AchievementEvent onAchievementDone = new AchievementEvent();
@@ -50,7 +47,7 @@ public class AchievementsController : MonoBehaviour
         foreach (var ach in achievements)
         {
             double progress = GetProgress(ach);
-            socialController.ReportAchievement(ach.id, progress);
+            metaGameController.Social.ReportAchievement(ach.id, progress);
 
             bool wasDone = progresses[ach] >= 100.0;
             progresses[ach] = progress;

@@ -14,9 +14,8 @@ public class KayakAudioManager : Common.AudioManager
     [SerializeField]
     MetaGameController metaGameController;
 
-    protected override void Awake()
+    void Awake()
     {
-        base.Awake();
         SetSFXEnabled(metaGameController.PlayerData.sfxEnabled);
         SetMusicEnabled(metaGameController.PlayerData.musicEnabled);
     }

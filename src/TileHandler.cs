@@ -37,7 +37,7 @@ public class TileHandler : MonoBehaviour
         {
             var rewards = new CoreGameTUList();
             rewards.content.Add(new CoreGameTU(CoreGameTUType.SCORE, Mathf.RoundToInt(tile.TileBase.scoreLenght)));
-            GetComponentInParent<Scorer>().Score(rewards);
+            GetComponent<Scorer>().Score(rewards);
         }
 
         onEnterTileEvent.Invoke(tile);

@@ -46,10 +46,7 @@ public class TutoController : MonoBehaviour
         inputController.AllowAll();
         RestoreTimeScale();
 
-        if (def.level != null)
-        {
-            coreGame.SetDef(def.level);
-        }
+        coreGame.SetDef(def.level);
     }
 
     public void StartTuto()
@@ -120,8 +117,6 @@ public class TutoController : MonoBehaviour
                 return input.PaddleDown(PaddleSide.LEFT);
             case TutoTrigger.PADDLE_RIGHT:
                 return input.PaddleDown(PaddleSide.RIGHT);
-            case TutoTrigger.PADDLE_ANY:
-                return input.PaddleDown(PaddleSide.LEFT) || input.PaddleDown(PaddleSide.RIGHT);
         }
         return true;
     }

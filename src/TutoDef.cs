@@ -8,8 +8,7 @@ public enum TutoTrigger
     DELAY,
     TILE_INDEX,
     PADDLE_LEFT,
-    PADDLE_RIGHT,
-    PADDLE_ANY
+    PADDLE_RIGHT
 }
 
 public enum TutoActionType

@@ -233,6 +233,8 @@ public class JobTests
         Assert.Equal(10, g.Saved.inventory.GetCount(BEST_SCORE_CREDITS));
         Assert.Equal(0, g.Saved.inventory.GetCount(BEST_SCORE_DEFAULT));
         Assert.Contains("ReportScore 10 to board_credits", g.Log);
+        g.Run("send Game StartDefaultTuto;frames 1");
+        Assert.Equal("MainLevel", g.S.Core.CurrentLevelDef.name);
         g.Run("send GameOver Quit;send MainMenu ShowSettings;frames 40");
         Assert.Contains("CreditsBest: 10", g.Screen());
     }

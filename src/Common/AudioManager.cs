@@ -8,11 +8,6 @@ namespace Common
 
         public static bool SFXEnabled { get; private set; } = true;
 
-        protected virtual void Awake()
-        {
-            SFXEnabled = true;
-        }
-
         public void SetSFXEnabled(bool value)
         {
             SFXEnabled = value;

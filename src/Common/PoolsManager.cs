@@ -42,11 +42,6 @@ namespace Common
 
         public static T InstantiatePrefab<T>(T prefab, Transform parent, Vector3 localPosition, Quaternion localRotation, bool active) where T : Component
         {
-            if (localRotation.x == 0 && localRotation.y == 0 && localRotation.z == 0 && localRotation.w == 0)
-            {
-                localRotation = Quaternion.identity;
-            }
-
             List<Component> free;
             if (!freeInstances.TryGetValue(prefab, out free))
             {

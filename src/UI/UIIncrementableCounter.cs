@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,7 +23,7 @@ namespace UI {
 		public void SetTargetValue(int value) {
 			if (value != target) {
 				target = value;
-				speed = Math.Abs(target - current) / duration;
+				speed = Mathf.Abs(target - current) / duration;
 			}
 		}
 
@@ -32,10 +31,8 @@ namespace UI {
 			if (current == target) {
 				return;
 			}
-			float diff = target - current;
-			float step = speed * Time.unscaledDeltaTime;
-			current = Math.Abs(diff) <= step ? target : current + Math.Sign(diff) * step;
-			int value = (int)Math.Round(current);
+			current = Mathf.MoveTowards(current, target, speed * Time.unscaledDeltaTime);
+			int value = Mathf.RoundToInt(current);
 			if (value != shown) {
 				Write(value);
 			}

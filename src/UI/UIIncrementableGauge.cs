@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -36,9 +35,7 @@ namespace UI {
 		}
 
 		void Update() {
-			float diff = target - current;
-			float step = speed * Time.unscaledDeltaTime;
-			current = Math.Abs(diff) <= step ? target : current + Math.Sign(diff) * step;
+			current = Mathf.MoveTowards(current, target, speed * Time.unscaledDeltaTime);
 			fill.fillAmount = current;
 		}
 	}
