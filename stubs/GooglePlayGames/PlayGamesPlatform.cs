@@ -21,13 +21,11 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform : ISocialPlatform
+    public class PlayGamesPlatform : Local
     {
         static PlayGamesPlatform instance;
-        readonly LocalUser user = new LocalUser();
-        readonly Dictionary<string, double> progress = new Dictionary<string, double>();
 
-        PlayGamesPlatform() { }
+        PlayGamesPlatform() { tag = "[PlayGames] "; }
 
         public static bool DebugLogEnabled { get; set; }
 
@@ -43,44 +41,11 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        public ILocalUser localUser { get { return user; } }
-
-        public void Authenticate(ILocalUser user, Action<bool> callback)
-        {
-            this.user.SetAuthenticated(true);
-            Debug.Log("[PlayGames] Authenticate: signed in");
-            callback(true);
-        }
-
         public void SignOut()
         {
             user.SetAuthenticated(false);
             Debug.Log("[PlayGames] SignOut");
         }
-
-        public void LoadAchievements(Action<IAchievement[]> callback)
-        {
-            List<IAchievement> list = new List<IAchievement>();
-            foreach (var kv in progress) list.Add(new Achievement(kv.Key, kv.Value));
-            Debug.Log("[PlayGames] LoadAchievements " + list.Count);
-            callback(list.ToArray());
-        }
-
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            this.progress[achievementID] = progress;
-            Debug.Log("[PlayGames] ReportProgress " + achievementID + " " + progress);
-            callback(user.authenticated);
-        }
-
-        public void ReportScore(long score, string board, Action<bool> callback)
-        {
-            Debug.Log("[PlayGames] ReportScore " + score + " to " + board);
-            callback(user.authenticated);
-        }
-
-        public void ShowAchievementsUI() { Debug.Log("[PlayGames] ShowAchievementsUI"); }
-        public void ShowLeaderboardUI() { Debug.Log("[PlayGames] ShowLeaderboardUI"); }
 
         public void ShowLeaderboardUI(string leaderboardId, Action<UIStatus> callback)
         {

@@ -50,12 +50,11 @@ namespace UnityEngine
             if (Time.timeScale > 0)
             {
                 Broadcast("FixedUpdate");
-                foreach (Component c in LiveComponents()) if (c is Rigidbody rb) rb.Integrate(Time.fixedDeltaTime);
+                foreach (Component c in LiveComponents()) if (c is Rigidbody rb) rb.Integrate(Time.deltaTime);
                 contacts.RemoveAll(p => !p.a || !p.b);
                 foreach (var p in contacts.ToArray()) Contact(p.a, p.b, p.trigger, ContactPhase.Stay);
             }
             Broadcast("Update");
-            Broadcast("LateUpdate");
             ResumeCoroutines(false);
             BeginGuiPass();
             Broadcast("OnGUI");
@@ -98,14 +97,7 @@ namespace UnityEngine
         static void ContactSide(GameObject self, Collider mine, GameObject other, Collider theirs, bool trigger, ContactPhase phase)
         {
             string method = (trigger ? "OnTrigger" : "OnCollision") + phase;
-            object arg = theirs;
-            if (!trigger)
-            {
-                Rigidbody rb = theirs != null ? theirs.attachedRigidbody : other.GetComponent<Rigidbody>();
-                Rigidbody own = mine != null ? mine.attachedRigidbody : self.GetComponent<Rigidbody>();
-                Vector3 v = (rb != null ? rb.velocity : Vector3.zero) - (own != null ? own.velocity : Vector3.zero);
-                arg = new Collision(theirs, other, rb, other.transform.position, -v);
-            }
+            object arg = trigger ? theirs : new Collision(theirs, other.transform.position);
             SendAll(self, method, arg);
             Rigidbody body = mine != null ? mine.attachedRigidbody : null;
             if (body != null && body.gameObject != self) SendAll(body.gameObject, method, arg);
@@ -143,7 +135,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour && c.started && c.onEnabled && !c.destroyed) Send(c, method);
         }
 
-        internal static T Create<T>(GameObject go) where T : Component { return (T)Create(typeof(T), go); }
         internal static Component Create(Type type, GameObject go)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -224,15 +215,14 @@ namespace UnityEngine
             return cache[name] = found;
         }
 
-        // Calls the message if the component has it; an IEnumerator result runs as a coroutine, an exception is logged.
+        // Calls the message if the component has it; an exception is logged.
         internal static bool Send(Component c, string name, object arg = null)
         {
             MethodInfo m = FindMethod(c.GetType(), name);
             if (m == null) return false;
             try
             {
-                object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (result is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
+                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {
@@ -245,23 +235,10 @@ namespace UnityEngine
 
         internal static void Step(Coroutine co)
         {
-            co.endOfFrame = false;
-            co.waitFor = null;
             co.steppedFrame = Time.frameCount;
-            while (co.stack.Count > 0)
-            {
-                IEnumerator top = co.stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); break; }
-                if (!moved) { co.stack.Pop(); continue; }
-                object cur = top.Current;
-                if (cur is IEnumerator nested) { co.stack.Push(nested); continue; }
-                if (cur is Coroutine other) co.waitFor = other;
-                else if (cur is WaitForEndOfFrame) co.endOfFrame = true;
-                return;
-            }
-            co.done = true;
+            try { co.done = !co.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); co.done = true; }
+            co.endOfFrame = !co.done && co.routine.Current is WaitForEndOfFrame;
         }
 
         static void ResumeCoroutines(bool endOfFrame)
@@ -270,8 +247,7 @@ namespace UnityEngine
             {
                 if (co.done) continue;
                 if (!co.owner || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
-                if (co.waitFor != null ? !co.waitFor.done : co.endOfFrame != endOfFrame) continue;
-                if (!endOfFrame && co.steppedFrame == Time.frameCount && co.waitFor == null) continue;
+                if (co.endOfFrame != endOfFrame || (!endOfFrame && co.steppedFrame == Time.frameCount)) continue;
                 Step(co);
             }
             coroutines.RemoveAll(co => co.done);
@@ -279,33 +255,20 @@ namespace UnityEngine
 
         // ---- Instantiate: clone a hierarchy and its serialized fields, then run its lifecycle ----
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, bool setPose, Vector3 pos, Quaternion rot)
+        internal static Object Clone(Object original, Transform parent, bool worldStays)
         {
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (src == null)
-            {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, map, 0);
-                copy.m_Name = original.m_Name + "(Clone)";
-                return copy;
-            }
             suspend++;
             GameObject root;
             try
             {
                 root = CloneTree(src, map);
                 foreach (var pair in map)
-                    if (pair.Key is Component from && !(from is Transform)) { CopyFields(from, pair.Value, map, 0); FillDefaults(pair.Value, 0); }
+                    if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map, 0);
                 root.m_Name = src.m_Name + "(Clone)";
                 Transform t = root.transform;
-                if (setPose)
-                {
-                    t.SetParent(parent, false);
-                    t.position = pos;
-                    t.rotation = rot;
-                }
-                else if ((object)parent == null || worldStays)
+                if ((object)parent == null || worldStays)
                 {
                     t.localPosition = src.transform.position;
                     t.localRotation = src.transform.rotation;

@@ -33,27 +33,29 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.Normalized(); } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-        public Matrix4x4 localToWorldMatrix
+        // A point from this transform's space to world space, and back.
+        Vector3 ToWorld(Vector3 p)
         {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-                return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
-            }
+            p = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return (object)m_Parent == null ? p : m_Parent.ToWorld(p);
         }
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+        Vector3 ToLocal(Vector3 p)
+        {
+            if ((object)m_Parent != null) p = m_Parent.ToLocal(p);
+            p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
+            return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
+        }
 
         public Vector3 position
         {
-            get { Matrix4x4 m = localToWorldMatrix; return new Vector3(m.m03, m.m13, m.m23); }
-            set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint3x4(value); }
+            get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.ToWorld(m_LocalPosition); }
+            set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.ToLocal(value); }
         }
         // Under a mirrored (negative) scale a child turns the other way, so rotation, position and lossyScale
         // rebuild the world matrix.
@@ -67,18 +69,14 @@ namespace UnityEngine
             float x = Mathf.Sign(s.x), y = Mathf.Sign(s.y), z = Mathf.Sign(s.z);
             return new Quaternion(q.x * y * z, q.y * x * z, q.z * x * y, q.w);
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 lossyScale
         {
             get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public void Rotate(Vector3 eulers) { localRotation = m_LocalRotation * Quaternion.Euler(eulers); }
         public void Rotate(Vector3 axis, float angle) { localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
-        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if ((object)p == m_Parent) return;
@@ -102,13 +100,12 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         internal override void CopyLocals(Transform o)
         {
             base.CopyLocals(o);
             RectTransform r = o as RectTransform;
-            if ((object)r != null) { sizeDelta = r.sizeDelta; pivot = r.pivot; }
+            if ((object)r != null) sizeDelta = r.sizeDelta;
         }
     }
 }

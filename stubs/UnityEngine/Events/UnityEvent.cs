@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate d) { listeners.Add(d); }
         protected void Remove(Delegate d) { listeners.Remove(d); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         protected List<Delegate> Snapshot() { return new List<Delegate>(listeners); }
     }
 
@@ -33,7 +32,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 a0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(a0); }
     }
 
@@ -41,7 +39,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
         public void Invoke(T0 a0, T1 a1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(a0, a1); }
     }
 
@@ -49,7 +46,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
         public void Invoke(T0 a0, T1 a1, T2 a2) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(a0, a1, a2); }
     }
 
@@ -57,7 +53,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { Remove(call); }
         public void Invoke(T0 a0, T1 a1, T2 a2, T3 a3) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(a0, a1, a2, a3); }
     }
 }

@@ -3,24 +3,23 @@ namespace UnityEngine
 {
     public class GUIStyleState
     {
-        public Color textColor = Color.black;
+        public Color textColor;
     }
 
     public class GUIStyle
     {
-        public string name = "";
         public GUIStyleState normal = new GUIStyleState();
 
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { name = other.name; normal.textColor = other.normal.textColor; }
+        public GUIStyle(GUIStyle other) { normal.textColor = other.normal.textColor; }
 
         // Unity finds the skin's style of that name; here a style only carries the name.
-        public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+        public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
     public sealed class GUISkin
     {
-        public GUIStyle button = new GUIStyle { name = "button", normal = new GUIStyleState { textColor = Color.white } };
+        public GUIStyle button = new GUIStyle();
     }
 
     public static class GUI
@@ -49,7 +48,6 @@ namespace UnityEngine
         public static void Space(float pixels) { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }

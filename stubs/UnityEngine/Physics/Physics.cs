@@ -4,20 +4,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
         None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity, centerOfMass;
-        public float drag, angularDrag = 0.05f, mass = 1f;
+        public float drag, angularDrag = 0.05f;
         public RigidbodyConstraints constraints;
         public bool isKinematic;
         Vector3 force, torque;
@@ -36,13 +35,7 @@ namespace UnityEngine
         // Force/Acceleration accumulate as an acceleration for the step; Impulse/VelocityChange change the velocity at once.
         void Apply(Vector3 v, ForceMode mode, ref Vector3 acc, ref Vector3 vel)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: acc += v / mass; break;
-                case ForceMode.Acceleration: acc += v; break;
-                case ForceMode.Impulse: vel += v / mass; break;
-                default: vel += v; break;
-            }
+            if (mode == ForceMode.Impulse) vel += v; else acc += v;
         }
 
         internal void Integrate(float dt)
@@ -80,8 +73,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f;
     }
 
     public class MeshCollider : Collider { }
@@ -93,20 +84,13 @@ namespace UnityEngine
 
     public class Collision
     {
-        internal Collision(Collider collider, GameObject other, Rigidbody body, Vector3 point, Vector3 relativeVelocity)
+        internal Collision(Collider collider, Vector3 point)
         {
             this.collider = collider;
-            gameObject = other;
-            rigidbody = body;
             contacts = new[] { new ContactPoint { point = point } };
-            this.relativeVelocity = relativeVelocity;
         }
         public Collider collider { get; private set; }
-        public GameObject gameObject { get; private set; }
-        public Transform transform { get { return gameObject.transform; } }
-        public Rigidbody rigidbody { get; private set; }
         public ContactPoint[] contacts { get; private set; }
-        public Vector3 relativeVelocity { get; private set; }
     }
 
     public struct RaycastHit

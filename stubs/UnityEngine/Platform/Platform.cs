@@ -12,17 +12,14 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float fixedTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float unscaledDeltaTime { get { return Step; } }
         public static float deltaTime { get { return Step * timeScale; } }
-        public static float fixedDeltaTime { get { return Step * timeScale; } }
 
-        internal static void Reset() { timeScale = 1f; time = unscaledTime = fixedTime = 0; frameCount = 0; }
+        internal static void Reset() { timeScale = 1f; time = unscaledTime = 0; frameCount = 0; }
         internal static void Advance()
         {
             time += deltaTime;
-            if (timeScale > 0) fixedTime += fixedDeltaTime;
             unscaledTime += Step;
             frameCount++;
         }
@@ -30,7 +27,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, Space = 32, C = 99, G = 103, M = 109, N = 110, R = 114, S = 115, T = 116,
+        Escape = 27, C = 99, G = 103, M = 109, N = 110, R = 114, S = 115, T = 116,
         KeypadMinus = 269, KeypadPlus = 270, RightArrow = 275, LeftArrow = 276,
     }
 
@@ -38,7 +35,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -59,7 +55,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return down.Contains(Mouse + button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(Mouse + button); }
         public static Touch[] touches { get { return touchList.ToArray(); } }
-        public static int touchCount { get { return touchList.Count; } }
         public static bool touchSupported { get { return Application.isMobilePlatform; } }
 
         // Host setters: applied at the start of the next frame.
@@ -68,7 +63,7 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
         public static void SetTouch(TouchPhase phase, Vector2 position)
         {
-            pendingTouches.Add(new Touch { fingerId = 0, phase = phase, position = position });
+            pendingTouches.Add(new Touch { phase = phase, position = position });
         }
 
         internal static void BeginFrame()
@@ -79,11 +74,7 @@ namespace UnityEngine
                 if (!p.press && held.Remove(p.code)) up.Add(p.code);
             }
             pending.Clear();
-            foreach (Touch t in pendingTouches)
-            {
-                touchList.Clear();
-                touchList.Add(t);
-            }
+            if (pendingTouches.Count > 0) touchList = new List<Touch> { pendingTouches[pendingTouches.Count - 1] };
             pendingTouches.Clear();
         }
 
@@ -107,7 +98,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Portrait = 1, Landscape = 3, AutoRotation = 5 }
+    public enum ScreenOrientation { Landscape = 3, AutoRotation = 5 }
 
     public static class Screen
     {
@@ -118,20 +109,14 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
         LinuxPlayer = 13, LinuxEditor = 16,
     }
 
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Spanish = 34, Unknown = 42 }
-
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum SystemLanguage { English = 10, French = 14, Unknown = 42 }
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-
-        static bool editor;
         static string dataPath;
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
@@ -139,7 +124,6 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.studio.kayak"; } }
-        public static string productName { get { return "Kayak"; } }
         public static bool isMobilePlatform
         {
             get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
@@ -148,10 +132,9 @@ namespace UnityEngine
         {
             get
             {
-                return editor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor
+                return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor
                     || platform == RuntimePlatform.LinuxEditor;
             }
-            set { editor = value; }
         }
         public static string persistentDataPath
         {
@@ -169,15 +152,9 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Console.Out.WriteLine("[Application] OpenURL " + url); }
 
-        internal static void Log(string message, string stackTrace, LogType type)
-        {
-            if (logMessageReceived != null) logMessageReceived(message, stackTrace, type);
-        }
-
         internal static void Reset()
         {
             platform = RuntimePlatform.LinuxPlayer;
-            editor = false;
             dataPath = null;
             systemLanguage = SystemLanguage.English;
             targetFrameRate = -1;
@@ -186,32 +163,19 @@ namespace UnityEngine
 
     public static class Debug
     {
-        static void Write(string prefix, LogType type, object message)
-        {
-            string text = message == null ? "Null" : message.ToString();
-            Console.Out.WriteLine(prefix + text);
-            Application.Log(text, "", type);
-        }
-        public static void Log(object message) { Write("[Log] ", LogType.Log, message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Write("[Warning] ", LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message) { Write("[Error] ", LogType.Error, message); }
+        static void Write(string prefix, object message) { Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString())); }
+        public static void Log(object message) { Write("[Log] ", message); }
+        public static void LogWarning(object message) { Write("[Warning] ", message); }
+        public static void LogError(object message) { Write("[Error] ", message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception e) { Write("[Exception] ", LogType.Exception, e); }
+        public static void LogException(Exception e) { Write("[Exception] ", e); }
     }
 
     public static class JsonUtility
     {
         static readonly JsonSerializerOptions compact = new JsonSerializerOptions { IncludeFields = true };
-        static readonly JsonSerializerOptions pretty = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
-        public static string ToJson(object obj, bool prettyPrint = false)
-        {
-            return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : compact);
-        }
+        public static string ToJson(object obj) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), compact); }
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, compact); }
     }
 }

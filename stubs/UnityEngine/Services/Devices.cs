@@ -6,13 +6,9 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-        public void SetTrigger(string name) { parameters[name] = true; Debug.Log("[Animator] " + this.name + " " + name); }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+        public void SetTrigger(string name) { Debug.Log("[Animator] " + this.name + " " + name); }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
     }
 
     public sealed class ParticleSystem : Component
@@ -56,7 +52,6 @@ namespace UnityEngine
         public ShapeModule shape { get { return new ShapeModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
-        public bool isPlaying { get { return playing; } }
         public bool isPaused { get { return paused; } }
 
         public void Play()
@@ -66,7 +61,6 @@ namespace UnityEngine
             paused = false;
         }
         public void Pause() { playing = false; paused = true; }
-        public void Stop() { playing = false; paused = false; }
     }
 
     public sealed class AudioClip : Object
@@ -84,14 +78,14 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute;
+        public bool mute;
         public float volume = 1f, pitch = 1f, panStereo;
         [NonSerialized] float startTime = -1f;
 
         // A clip plays in real time until its end unless it loops.
         public bool isPlaying
         {
-            get { return startTime >= 0 && clip != null && (loop || Time.unscaledTime - startTime < clip.length); }
+            get { return startTime >= 0 && clip != null && Time.unscaledTime - startTime < clip.length; }
         }
 
         public void Play()
@@ -100,21 +94,8 @@ namespace UnityEngine
             startTime = Time.unscaledTime;
             if (!mute) Debug.Log("[Audio] play " + clip.name + " on " + name);
         }
-        public void Stop() { startTime = -1f; }
     }
 
     [Serializable]
-    public struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
-    }
-
-    [Serializable]
-    public class AnimationCurve
-    {
-        public Keyframe[] keys;
-        public AnimationCurve() : this(new Keyframe[0]) { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-    }
+    public class AnimationCurve { }
 }

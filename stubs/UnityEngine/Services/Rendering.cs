@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-
         // The enabled camera of an active object named "Main Camera", else the first enabled camera.
         public static Camera main
         {
@@ -27,7 +25,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float f = Screen.height / 2f / (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+            float f = Screen.height / 2f / (float)Math.Tan(Math.PI / 6); // vertical field of view 60°
             return new Vector3(Screen.width / 2f + p.x / p.z * f, Screen.height / 2f + p.y / p.z * f, p.z);
         }
     }
@@ -40,14 +38,12 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Vector2 mainTextureScale = Vector2.one, mainTextureOffset;
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             mainTextureScale = source.mainTextureScale;
             mainTextureOffset = source.mainTextureOffset;
         }
@@ -55,24 +51,20 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public int width, height;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public sealed class Sprite : Object
     {
         Sprite() { }
-        public Texture2D texture { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
 
-    public class Renderer : Component
+    public class MeshRenderer : Component
     {
         public Material sharedMaterial;
     }
-
-    public class MeshRenderer : Renderer { }
 
     public static class Gizmos
     {

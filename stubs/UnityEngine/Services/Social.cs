@@ -9,15 +9,9 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
     }
 
-    public interface IAchievement
-    {
-        string id { get; set; }
-        double percentCompleted { get; set; }
-        bool completed { get; }
-    }
+    public interface IAchievement { }
 
     public interface ISocialPlatform
     {
@@ -32,41 +26,38 @@ namespace UnityEngine.SocialPlatforms
 
     public class Local : ISocialPlatform
     {
-        readonly LocalUser user = new LocalUser();
-        readonly Dictionary<string, double> progress = new Dictionary<string, double>();
+        protected readonly LocalUser user = new LocalUser();
+        protected string tag = "[Social] ";
 
         public ILocalUser localUser { get { return user; } }
 
         public void Authenticate(ILocalUser user, Action<bool> callback)
         {
             this.user.SetAuthenticated(true);
-            Debug.Log("[Social] Authenticate " + this.user.userName + ": signed in");
+            Debug.Log(tag + "Authenticate: signed in");
             callback(true);
         }
 
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
-            List<IAchievement> list = new List<IAchievement>();
-            foreach (var kv in progress) list.Add(new Achievement(kv.Key, kv.Value));
-            Debug.Log("[Social] LoadAchievements " + list.Count);
-            callback(list.ToArray());
+            Debug.Log(tag + "LoadAchievements");
+            callback(new IAchievement[0]);
         }
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            this.progress[achievementID] = progress;
-            Debug.Log("[Social] ReportProgress " + achievementID + " " + progress);
-            callback(true);
+            Debug.Log(tag + "ReportProgress " + achievementID + " " + progress);
+            callback(user.authenticated);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            Debug.Log("[Social] ReportScore " + score + " to " + board);
-            callback(true);
+            Debug.Log(tag + "ReportScore " + score + " to " + board);
+            callback(user.authenticated);
         }
 
-        public void ShowAchievementsUI() { Debug.Log("[Social] ShowAchievementsUI"); }
-        public void ShowLeaderboardUI() { Debug.Log("[Social] ShowLeaderboardUI"); }
+        public void ShowAchievementsUI() { Debug.Log(tag + "ShowAchievementsUI"); }
+        public void ShowLeaderboardUI() { Debug.Log(tag + "ShowLeaderboardUI"); }
     }
 }
 
@@ -76,16 +67,7 @@ namespace UnityEngine.SocialPlatforms.Impl
     {
         bool m_Authenticated;
         public bool authenticated { get { return m_Authenticated; } }
-        public string userName { get { return "Player"; } }
         public void SetAuthenticated(bool value) { m_Authenticated = value; }
-    }
-
-    public class Achievement : IAchievement
-    {
-        public Achievement(string id, double percent) { this.id = id; percentCompleted = percent; }
-        public string id { get; set; }
-        public double percentCompleted { get; set; }
-        public bool completed { get { return percentCompleted >= 100.0; } }
     }
 }
 

@@ -5,21 +5,13 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : MonoBehaviour
-    {
-        [SerializeField] Color m_Color = Color.white;
-        public Color color { get { return m_Color; } set { m_Color = value; } }
-    }
-
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : MonoBehaviour
     {
         [SerializeField] string m_Text = "";
         public string text { get { return m_Text; } set { m_Text = value; } }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : MonoBehaviour
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
@@ -27,21 +19,9 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        [SerializeField] bool m_Interactable = true;
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-    }
+    public class Button : MonoBehaviour { }
 
-    public class Button : Selectable
-    {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-    }
-
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -52,15 +32,13 @@ namespace UnityEngine.UI
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
         public ToggleGroup group { get { return m_Group; } set { SetToggleGroup(value, true); } }
 
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
-        void Set(bool value, bool sendCallback)
+        internal void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
             // A group that may not be left empty keeps its last toggle on.
             if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled
-                && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                && (m_IsOn || !m_Group.AnyTogglesOn()))
             {
                 m_IsOn = true;
                 m_Group.NotifyToggleOn(this, sendCallback);
@@ -85,10 +63,7 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : MonoBehaviour
     {
-        [SerializeField] bool m_AllowSwitchOff;
         [NonSerialized] internal List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
 
         public bool AnyTogglesOn() { return toggles.Exists(t => t.isOn); }
 
@@ -97,7 +72,7 @@ namespace UnityEngine.UI
             foreach (Toggle t in toggles.ToArray())
             {
                 if (t == toggle) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
+                t.Set(false, sendCallback);
             }
         }
     }
