@@ -64,13 +64,16 @@ public class Host
         throw new ArgumentException("unknown host action: " + line);
     }
 
-    // An object by name or path ("A/B", "*" for any text, e.g. "2_*/TileZone"): active ones first (Engine.Find),
-    // else any live object of the scene, spawned ones included.
+    // An object by name or path ("A/B", "*" for any text, e.g. "2_*/TileZone"), "#N" after it for the Nth match: active
+    // ones first (Engine.Find), else any live object of the scene, spawned ones included.
     public GameObject Find(string nameOrPath)
     {
+        Match nth = Regex.Match(nameOrPath, "^(.+)#([0-9]+)$");
+        int skip = nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0;
+        nameOrPath = nth.Success ? nth.Groups[1].Value : nameOrPath;
         var pattern = new Regex("(^|/)" + Regex.Escape(nameOrPath).Replace("\\*", ".*") + "$");
-        GameObject found = Engine.Find(nameOrPath) ?? Scene.Root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject)
-            .OrderBy(go => !go.activeInHierarchy).FirstOrDefault(go => pattern.IsMatch(Path(go.transform)));
+        GameObject found = (skip == 0 ? Engine.Find(nameOrPath) : null) ?? Scene.Root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject)
+            .OrderBy(go => !go.activeInHierarchy).Where(go => pattern.IsMatch(Path(go.transform))).Skip(skip).FirstOrDefault();
         if (found == null)
         {
             throw new ArgumentException("no object " + nameOrPath);
@@ -91,7 +94,7 @@ public class Host
         return arg;
     }
 
-    // The active menus and what they show: texts, switches, images; the debug panel's lines while it is shown.
+    // The active menus and what they show: texts, switches, images, buttons; the debug panel's lines while it is shown.
     public string Screen()
     {
         var text = new StringBuilder();
@@ -101,7 +104,7 @@ public class Host
             foreach (Component c in menu.GetComponentsInChildren<Component>())
             {
                 string shown = c is Text label ? label.text : c is Toggle toggle ? (toggle.isOn ? "on" : "off")
-                    : c is Image image && image.sprite != null ? image.sprite.name : null;
+                    : c is Image image && image.sprite != null ? image.sprite.name : c is Button ? "button" : null;
                 if (!string.IsNullOrEmpty(shown))
                 {
                     text.AppendLine("  " + c.name + ": " + shown);

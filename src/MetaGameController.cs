@@ -529,12 +529,14 @@ public class MetaGameController : MonoBehaviour
     public void OnAskRatePopupOpened()
     {
         PlayerData.lastAskRateGameCount = PlayerData.inventory.GetCount(PlayerStoredTUType.STAT_CUMUL_GAMES);
+        SavePlayerData();
     }
 
     public void OpenRateUrl()
     {
         Common.RatingManager.TryOpenRating();
         PlayerData.lastAskRateGameCount = -1;
+        SavePlayerData();
     }
 
     public void DrawDebug()

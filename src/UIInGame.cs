@@ -275,6 +275,7 @@ public class UIInGame : UIMenuBase {
 			RectTransform rectTransform = PopReward(reward);
 			if (rectTransform != null) {
 				rectTransform.localPosition = uiRef.localPosition;
+				rectTransform.gameObject.SetActive(true);
 			}
 		}
 	}

@@ -118,6 +118,8 @@ public class JobTests
         g.Run("contact 1_*/Water Hull trigger enter;frames 2");
         Assert.Equal(100, g.Score);
         Assert.Equal(180, g.Kayak.GetComponent<AirScorer>().CumulatedScoredRotation);
+        g.S.Core.CheatMaxCombo();
+        Assert.Contains("ScorePop(Clone): +600", g.Screen());
     }
 
     [Fact]
@@ -249,9 +251,10 @@ public class JobTests
             g.Run("send GameOver Restart;frames 1").Begin().Die();
         }
         Assert.True(g.Shown(g.S.UI.GetComponentInChildren<UIRate>(true)));
+        Assert.Equal(3, g.Saved.lastAskRateGameCount);
         g.Run("send Rate Rate;frames 1");
         Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.studio.kayak", g.Log);
-        Assert.Equal(-1, g.Data.lastAskRateGameCount);
+        Assert.Equal(-1, g.Saved.lastAskRateGameCount);
         g.Run("send GameOver Quit;frames 1");
         Assert.False(g.Active("RateButton"));
     }

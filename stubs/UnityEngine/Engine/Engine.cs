@@ -41,12 +41,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Input.BeginFrame();
-            foreach (Component c in LiveComponents())
-                if (c is MonoBehaviour && c.onEnabled && !c.started && !c.destroyed)
-                {
-                    c.started = true;
-                    Send(c, "Start");
-                }
+            StartPending();
             if (Time.timeScale > 0)
             {
                 Broadcast("FixedUpdate");
@@ -70,6 +65,17 @@ namespace UnityEngine
             Time.Advance();
         }
 
+        // Start, before a component's first step or contact.
+        static void StartPending()
+        {
+            foreach (Component c in LiveComponents())
+                if (c is MonoBehaviour && c.onEnabled && !c.started && !c.destroyed)
+                {
+                    c.started = true;
+                    Send(c, "Start");
+                }
+        }
+
         // Live active object by name, or whose path of names ends with the given "A/B/C".
         public static GameObject Find(string nameOrPath)
         {
@@ -90,6 +96,7 @@ namespace UnityEngine
             Collider ca = a ? a.GetComponent<Collider>() : null, cb = b ? b.GetComponent<Collider>() : null;
             if (!a || !b || !a.activeInHierarchy || !b.activeInHierarchy) return;
             if ((ca != null && !ca.enabled) || (cb != null && !cb.enabled)) return;
+            StartPending();
             ContactSide(a, ca, b, cb, trigger, phase);
             ContactSide(b, cb, a, ca, trigger, phase);
         }

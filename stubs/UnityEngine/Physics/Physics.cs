@@ -32,9 +32,10 @@ namespace UnityEngine
         }
         public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * t, mode); }
 
-        // Force/Acceleration accumulate as an acceleration for the step; Impulse/VelocityChange change the velocity at once.
+        // Force/Acceleration accumulate as an acceleration for the step; Impulse/VelocityChange change the velocity at once; a kinematic body takes neither.
         void Apply(Vector3 v, ForceMode mode, ref Vector3 acc, ref Vector3 vel)
         {
+            if (isKinematic) return;
             if (mode == ForceMode.Impulse) vel += v; else acc += v;
         }
 
