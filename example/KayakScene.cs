@@ -28,7 +28,7 @@ public class KayakScene
     const float TileLength = 20;
     Transform assets;
     TileDef calm;
-    RandomSpawnable rock;
+    RandomSpawnable rock, log;
 
     public static KayakScene Build(bool testLevel = false)
         => new KayakScene().BuildAll(testLevel);
@@ -198,7 +198,7 @@ public class KayakScene
         Pickup bubble = PickupOf("Bubble", "pickup"), coin = PickupOf("Coin", "coin");
         rock = Obstacle("Rock", true);
         Set(rock.gameObject.AddComponent<RandomAltRotation>(), "altRotation", new Vector3(0, 180, 0));
-        var log = Obstacle("Log", true);
+        log = Obstacle("Log", true);
         Spawner(log.transform, "Branches", Vector3.zero, new RandomSpawnerDef { spawnCountMax = 2, size = new Vector3(2, 0, 1) }, Obstacle("Branch", false));
         var rocks = new RandomSpawnerDef { spawnCountMax = 2, size = new Vector3(8, 0, 12), angleMax = 180, scaleMax = new Vector3(1.5f, 1.5f, 1.5f) };
 
@@ -426,7 +426,7 @@ public class KayakScene
         design.tileDef = calm;
         design.generatedRoot = Child(design.transform, "Generated");
         var group = Add<RandomSpawnerGroup>(Sandbox.transform, "SpawnerGroup");
-        Spawner(group.transform, "Rocks", Vector3.zero, new RandomSpawnerDef { spawnCountMin = 2, spawnCountMax = 4, size = new Vector3(6, 0, 6) }, rock);
+        Spawner(group.transform, "Logs", Vector3.zero, new RandomSpawnerDef { spawnCountMin = 2, spawnCountMax = 4, size = new Vector3(6, 0, 6) }, log);
         var section = Add<SectionDesign>(Sandbox.transform, "SectionDesign");
         section.conf = Asset<SectionDesignConf>("SectionDesignConf");
         section.conf.editingSection = Level.allSections[0];

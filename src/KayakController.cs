@@ -268,6 +268,7 @@ public class KayakController : MonoBehaviour
         {
             body.angularVelocity = Vector3.zero;
             body.velocity = Vector3.zero;
+            body.ResetCenterOfMass();
 
             body.constraints = RigidbodyConstraints.FreezeRotationZ;
         }

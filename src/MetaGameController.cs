@@ -152,6 +152,7 @@ public class MetaGameController : MonoBehaviour
             SavePlayerData();
         }
 
+        playerData = data;
         onPlayerDataUpdated.Invoke();
 
         return data;

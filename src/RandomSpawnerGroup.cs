@@ -11,6 +11,8 @@ public class RandomSpawnerGroup : MonoBehaviour
 
         if (spawnedContent != null)
         {
+            // Inactive, the old content's spawners stay out of the search below until Destroy takes it.
+            spawnedContent.SetActive(false);
             if (Application.isPlaying)
                 Destroy(spawnedContent);
             else

@@ -48,9 +48,16 @@ public class UISettings : UIMenuBase {
 		sfxToggle.isOn = metaGameController.PlayerData.sfxEnabled;
 		musicToggle.isOn = metaGameController.PlayerData.musicEnabled;
 
+		// The clones of the last opening go, so the list shows the current locale.
+		foreach (Toggle old in langPanel.GetComponentsInChildren<Toggle>()) {
+			if (old != langPrefab) {
+				Destroy(old.gameObject);
+			}
+		}
 		foreach (LocaleDef locale in localizationManager.localesList.locales) {
 			Toggle toggle = (Toggle)Instantiate(langPrefab);
 			toggle.transform.SetParent(langPanel.transform, false);
+			toggle.gameObject.SetActive(true);
 			// Only the current locale starts selected, and the group keeps at most one selected.
 			toggle.isOn = localizationManager.CurrentLocale == locale;
 			toggle.group = langPanel;

@@ -36,7 +36,7 @@ public class WatersAnimReference : MonoBehaviour
     [SerializeField]
     private float refSpeed = -1;
 
-    void Start()
+    void Awake()
     {
         watersMaterials = new List<WaterMaterial>();
     }

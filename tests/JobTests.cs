@@ -332,7 +332,11 @@ public class JobTests
         Assert.Single(design.generatedRoot.GetComponentsInChildren<Pickup>(true));
         var group = g.S.Sandbox.GetComponentInChildren<RandomSpawnerGroup>(true);
         group.RespawnAll();
-        Assert.InRange(g.H.Find("SpawnerGroup/Spawned").transform.childCount, 2, 4);
+        group.RespawnAll();
+        g.Run("frames 1");
+        var spawned = g.H.Find("SpawnerGroup/Spawned").transform;
+        Assert.InRange(spawned.childCount, 2, 4);
+        Assert.All(spawned.Cast<Transform>(), t => Assert.Equal("Log(Clone)", t.name));
         var section = g.S.Sandbox.GetComponentInChildren<SectionDesign>(true);
         section.Clean();
         Assert.Equal(0, section.transform.childCount);

@@ -21,6 +21,9 @@ namespace UnityEngine
         public bool isKinematic;
         Vector3 force, torque;
 
+        // The automatic centre: the stand-in's colliders have no shape, so it lies at the body's origin.
+        public void ResetCenterOfMass() { centerOfMass = Vector3.zero; }
+
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
         {
             Apply(f, mode, ref force, ref velocity);
