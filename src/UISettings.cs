@@ -55,7 +55,7 @@ public class UISettings : UIMenuBase {
 			}
 		}
 		foreach (LocaleDef locale in localizationManager.localesList.locales) {
-			Toggle toggle = (Toggle)Instantiate(langPrefab);
+			Toggle toggle = Instantiate(langPrefab);
 			toggle.transform.SetParent(langPanel.transform, false);
 			toggle.gameObject.SetActive(true);
 			// Only the current locale starts selected, and the group keeps at most one selected.

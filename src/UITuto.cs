@@ -68,10 +68,10 @@ public class UITuto : UIMenuBase
 		switch(action.type)
 		{
 			case TutoActionType.SHOW_MESSAGE: // string param
-				ShowMessage((string)action.param);
+				ShowMessage(action.param);
 				break;
 			case TutoActionType.SHOW_MESSAGE_POPUP:
-				ShowMessagePopup((string)action.param);
+				ShowMessagePopup(action.param);
 				break;
 			case TutoActionType.HIDE_MESSAGE:
 				HideMessage();
