@@ -457,15 +457,13 @@ public class LevelGenerator : MonoBehaviour {
 
     void SkipTilesUntil(int tileIndex)
     {
-        int currentTile = 0;
         int skipUntil = System.Math.Max(0, tileIndex - this.numTileBack- levelDef.reviveTileCount);
-        int tileToAdd = tileIndex;
 
-        for (int i = currentTile;i < skipUntil;i++)
+        for (int i = 0;i < skipUntil;i++)
         {
             AddTile(skip: true, replace: false);
         }
-        for (int i = skipUntil; i < tileToAdd; ++i)
+        for (int i = skipUntil; i < tileIndex; ++i)
         {
             AddTile(skip: false, replace: true);
         }

@@ -5,6 +5,6 @@ public class TileEntry : MonoBehaviour
 
     private void OnDrawGizmos()
     {
-        Gizmos.DrawIcon(transform.position + new Vector3(0, 0, 0), "TileEntry.png");
+        Gizmos.DrawIcon(transform.position, "TileEntry.png");
     }
 }

@@ -5,6 +5,6 @@ public class TileExit : MonoBehaviour
 
     private void OnDrawGizmos()
     {
-        Gizmos.DrawIcon(transform.position + new Vector3(0, 0, 0), "TileExit.png");
+        Gizmos.DrawIcon(transform.position, "TileExit.png");
     }
 }

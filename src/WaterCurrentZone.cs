@@ -39,7 +39,7 @@ public class WaterCurrentZone : MonoBehaviour, PooledObjectListener
     void Start()
     {
         forceVectValid = false;
-        Collider coll = ComponentsUtils.GetRequiredComponent<Collider>(this);
+        ComponentsUtils.GetRequiredComponent<Collider>(this);
     }
 
     private void OnTriggerStay(Collider other)
