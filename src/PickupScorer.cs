@@ -30,12 +30,12 @@ public class PickupScorer : MonoBehaviour
         if (rewards != null)
         {
             onPickup.Invoke(pickup, this, rewards);
-            var sfxInstance = pickup.pickupFX.PlayInstance(transform);
+            var fxInstance = pickup.pickupFX.PlayInstance(transform);
 
             if (rewards.content.Count > 0 && rewards.content[0].type == CoreGameTUType.COMBO)
             {
                 float pitchRatio = scorer.GetComboRatio() * 0.5f;
-                sfxInstance.SfxInstance.audioSource.pitch = 1 + pitchRatio;
+                fxInstance.SfxInstance.audioSource.pitch = 1 + pitchRatio;
             }
         }
     }
