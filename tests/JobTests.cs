@@ -3,11 +3,11 @@ using UnityEngine;
 using Xunit;
 using static PlayerStoredTUType;
 
-// One test per job of JOBS.md, through the example's scene and host actions.
+// One test per job of the game, through the example's scene and host actions.
 public class JobTests
 {
     [Fact]
-    public void J01_StartCreatesOrLoadsThePlayerData()
+    public void StartCreatesOrLoadsThePlayerData()
     {
         using (var g = new Game().Run("frames 40"))
         {
@@ -26,7 +26,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J02_BetaGiftIsGivenOnce()
+    public void BetaGiftIsGivenOnce()
     {
         using var g = new Game(beta: true);
         Assert.True(g.Shown(g.S.UI.betaPopup));
@@ -40,7 +40,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J03_GoStartsTheRunAndTilesFollowTheKayak()
+    public void GoStartsTheRunAndTilesFollowTheKayak()
     {
         using var g = new Game(save: Game.Save()).Run("send MainMenu Go;frames 2");
         Assert.True(g.Shown(g.S.UI.ingame));
@@ -57,7 +57,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J04_PaddleTurnsTheKayak()
+    public void PaddleTurnsTheKayak()
     {
         using var g = new Game(save: Game.Save()).Play();
         var body = g.Kayak.GetComponent<Rigidbody>();
@@ -78,7 +78,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J05_WaterZonesPushTheKayak()
+    public void WaterZonesPushTheKayak()
     {
         using var g = new Game(save: Game.Save()).Play();
         var water = g.Kayak.GetComponent<WaterZoneHandler>();
@@ -96,7 +96,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J06_ScoreFromTilesPickupsNearAndAir()
+    public void ScoreFromTilesPickupsNearAndAir()
     {
         using var g = new Game(save: Game.Save()).Play();
         Assert.Equal(10, g.Score);
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J07_DeathEndsTheRunIntoGameOver()
+    public void DeathEndsTheRunIntoGameOver()
     {
         using var g = new Game(RuntimePlatform.Android, Game.Save()).Play().Run("contact Bubble(Clone) Hull trigger enter").Die().Run("frames 40");
         Assert.False(g.State.alive);
@@ -139,7 +139,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J08_ReviveAtTheLastCheckpoint()
+    public void ReviveAtTheLastCheckpoint()
     {
         using var g = new Game(save: Game.Save()).Play().Enter(1).Enter(2).Enter(3).Enter(4);
         string ahead = Game.Describe(g.Tiles.Where(t => t.Index <= 6));
@@ -159,7 +159,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J09_PauseResumeRestartQuit()
+    public void PauseResumeRestartQuit()
     {
         using var g = new Game(save: Game.Save()).Play().Run("send InGame PauseClicked;frames 1");
         Assert.Equal(0f, Time.timeScale);
@@ -180,7 +180,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_SettingsSwitchesLanguageAndLinks()
+    public void SettingsSwitchesLanguageAndLinks()
     {
         using var g = new Game(save: Game.Save()).Run("send MainMenu ShowSettings;frames 2");
         var settings = g.S.UI.GetComponentInChildren<UISettings>();
@@ -203,7 +203,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_FirstRunPlaysTheTutorial()
+    public void FirstRunPlaysTheTutorial()
     {
         using var g = new Game(RuntimePlatform.LinuxEditor).Play();
         Assert.True(g.Shown(g.S.UI.tuto));
@@ -226,7 +226,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_CreditsRunKeepsItsOwnBestScore()
+    public void CreditsRunKeepsItsOwnBestScore()
     {
         using var g = new Game(RuntimePlatform.Android, Game.Save()).Run("send MainMenu ShowSettings;send Settings Credits;frames 2");
         Assert.Equal("CreditsLevel", g.S.Core.CurrentLevelDef.name);
@@ -242,7 +242,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_RatePopupAfterGamesOpensTheStore()
+    public void RatePopupAfterGamesOpensTheStore()
     {
         using var g = new Game(save: Game.Save()).Play().Die();
         for (int i = 0; i < 2; i++)
@@ -260,7 +260,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_GameServicesOnAndroid()
+    public void GameServicesOnAndroid()
     {
         using var g = new Game(RuntimePlatform.Android, Game.Save());
         Assert.Contains("[PlayGames] Authenticate: signed in", g.Log);
@@ -277,7 +277,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_AnalyticsEvents()
+    public void AnalyticsEvents()
     {
         using var g = new Game().Play().Die();
         g.Run("send GameOver Revive;frames 2");
@@ -293,7 +293,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_DebugKeysAndPanel()
+    public void DebugKeysAndPanel()
     {
         using var g = new Game(RuntimePlatform.LinuxEditor, Game.Save()).Play().Run("key down G;key up G;frames 1").Die();
         Assert.True(g.State.alive);
@@ -312,7 +312,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J17_TestLevelStartsAtOnce()
+    public void TestLevelStartsAtOnce()
     {
         using var g = new Game(testLevel: true).Run("frames 2");
         Assert.True(g.S.Core.playing);
@@ -321,7 +321,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J18_LevelDesignTools()
+    public void LevelDesignTools()
     {
         using var g = new Game(RuntimePlatform.LinuxEditor);
         var design = g.S.Sandbox.GetComponentInChildren<TileDesign>(true);
@@ -345,7 +345,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J19_LevelContentIsSpawnedAndReleasedWithItsTile()
+    public void LevelContentIsSpawnedAndReleasedWithItsTile()
     {
         using var g = new Game(save: Game.Save()).Play().Seed(1);
         var bend = g.Tiles[2].SpawnedContent.GetComponentsInChildren<RandomSpawnable>().Where(o => o.transform.parent == g.Tiles[2].SpawnedContent).ToArray();
@@ -372,7 +372,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J20_Effects()
+    public void Effects()
     {
         using var g = new Game(save: Game.Save()).Play().Enter(1).Run("frames 60");
         Assert.InRange(g.S.Core.GetComponentInChildren<KayakCamFollower>().transform.eulerAngles.y, 10f, 20f);
